@@ -254,7 +254,7 @@ namespace WPFLauncher.Manager
                 {
                     // 校验文件正确性
                     string currentMd5 = m_versionDict[m_versionList[m_patchIndex]].Md5;
-                    if (Utility.GetMD5HashFromFile(path) == currentMd5)
+                    if (HashHelper.ComputeFile(path) == currentMd5)
                     {
                         Logger.Default.Debug("文件已下载：{0}", m_installerName);
                         m_dowloadPatchSize += m_versionDict[m_versionList[m_patchIndex]].Size;
@@ -295,8 +295,8 @@ namespace WPFLauncher.Manager
                 if (m_isUseMD5)
                 {
                     string md5 = m_versionDict[m_versionList[m_patchIndex]].Md5;
-                    Utility.GetMD5HashFromFile(m_dataPosition + m_installerName);
-                    if (Utility.GetMD5HashFromFile(m_dataPosition + m_installerName) != md5)
+                    HashHelper.ComputeFile(m_dataPosition + m_installerName);
+                    if (HashHelper.ComputeFile(m_dataPosition + m_installerName) != md5)
                     {
                         Singleton<UpdateManager>.Instance.OnError((int)ErrorCode.FAILED, string.Format("MD5值不正确"));
                         return;

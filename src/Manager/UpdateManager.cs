@@ -414,7 +414,7 @@ namespace WPFLauncher.Manager
                     string dest = m_dataPosition + filename;
                     string md5 = m_versionDict[m_versionList[i]].Md5;
 
-                    if (Utility.GetMD5HashFromFile(dest) != md5)
+                    if (HashHelper.ComputeFile(dest) != md5)
                     {
                         Logger.Default.Debug(string.Format("文件:{0}MD5值不正确", dest));
                         return false;

@@ -4,7 +4,7 @@ using System.IO;
 using System.Diagnostics;
 using WPFLauncher.Common;
 using WPFLauncher.Manager;
-using Microsoft.VisualBasic.FileIO;
+using FileSystem = Microsoft.VisualBasic.FileIO.FileSystem;
 
 namespace WPFLauncher.Util
 {

@@ -70,6 +70,7 @@ namespace WPFLauncher.View.UI
 		{
 			InitializeComponent();
 			ControlHelper.SafeSetOwner(this, owner);
+			DisplayTitle(caption);
 			DisplayButtons(button);
 			DisplayIcon(icon);
 			SetDefaultResult(defaultResult);
