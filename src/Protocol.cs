@@ -19,30 +19,33 @@ namespace WPFLauncher
             try
             {
                 HttpWebRequest webrequest = (HttpWebRequest)WebRequest.Create(url);
-                HttpWebResponse webResponse = (HttpWebResponse)webrequest.GetResponse();
-                Logger.Default.Debug("Url：" + url );
-
-                int count = 0;
-                string tempStr = null;
-                byte[] buf = new byte[4096];
-                Stream st = webResponse.GetResponseStream();
-                Encoding encoding = Encoding.GetEncoding("gb2312");
-                // One decoder is kept across reads, so a double-byte character split between two
-                // buffers still decodes whole.
-                Decoder decoder = encoding.GetDecoder();
-                // Sized for a full buffer in the worst case, so one GetChars call always fits.
-                char[] chars = new char[encoding.GetMaxCharCount(buf.Length)];
-
-                do
+                // Closing the response also closes its stream and frees the connection.
+                using (HttpWebResponse webResponse = (HttpWebResponse)webrequest.GetResponse())
                 {
-                    count = st.Read(buf, 0, buf.Length);
-                    if (count != 0)
+                    Logger.Default.Debug("Url：" + url );
+
+                    int count = 0;
+                    string tempStr = null;
+                    byte[] buf = new byte[4096];
+                    Stream st = webResponse.GetResponseStream();
+                    Encoding encoding = Encoding.GetEncoding("gb2312");
+                    // One decoder is kept across reads, so a double-byte character split between two
+                    // buffers still decodes whole.
+                    Decoder decoder = encoding.GetDecoder();
+                    // Sized for a full buffer in the worst case, so one GetChars call always fits.
+                    char[] chars = new char[encoding.GetMaxCharCount(buf.Length)];
+
+                    do
                     {
-                        int charCount = decoder.GetChars(buf, 0, count, chars, 0);
-                        tempStr = new string(chars, 0, charCount);
-                        stringBulder.Append(tempStr);
-                    }
-                } while (count > 0);
+                        count = st.Read(buf, 0, buf.Length);
+                        if (count != 0)
+                        {
+                            int charCount = decoder.GetChars(buf, 0, count, chars, 0);
+                            tempStr = new string(chars, 0, charCount);
+                            stringBulder.Append(tempStr);
+                        }
+                    } while (count > 0);
+                }
 
             }
             catch (Exception e)

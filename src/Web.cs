@@ -42,7 +42,7 @@ namespace WPFLauncher
             foreach (var pair in dict)
             {
                 // A value that starts with { and ends with } is inserted without quotes, as a
-                // nested object. No key or value is escaped.
+                // nested object. No key, and no such value, is escaped.
                 if (pair.Value != null &&
                     pair.Value.StartsWith("{") &&
                     pair.Value.EndsWith("}"))
@@ -66,11 +66,13 @@ namespace WPFLauncher
                     continue;
                 }
 
+                // The value is escaped as a JSON string, then once more for the data string.
+                string value = JsonConvert.ToString(JsonConvert.ToString(pair.Value));
                 curr_content_json +=
                     "\\\"" +
                     pair.Key +
-                    "\\\":\\\"" + pair.Value +
-                    "\\\",";
+                    "\\\":" + value.Substring(1, value.Length - 2) +
+                    ",";
             }
 
             // Drops the trailing comma. An empty dict leaves data as {}.

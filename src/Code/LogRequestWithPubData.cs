@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using System.Collections.Generic;
 using WPFLauncher.Manager;
 
@@ -31,10 +32,10 @@ namespace WPFLauncher.Code
         private void InitData(Dictionary<string, string> dict_pub)
         {
             Data = "{";
-            // Append key1:value1,key2:value2...
+            // Append key1:value1,key2:value2... with each as an escaped JSON string
             foreach (var kv in dict_pub)
             {
-                Data += "\"" + kv.Key + "\":" + "\"" + kv.Value + "\",";
+                Data += JsonConvert.ToString(kv.Key) + ":" + JsonConvert.ToString(kv.Value) + ",";
             }
             if (Data.Length > 1)
                 Data = Data.Substring(0, Data.Length - 1);

@@ -72,7 +72,7 @@ namespace WPFLauncher.Manager
                     UrlConfig.configFile = @"https://updates.example/serverlist/release.0.3.json";
                     break;
                 case FINAL_04:
-                    UrlConfig.configFile = @"http://admin.updates.example/serverlist/release.0.4.0.json";
+                    UrlConfig.configFile = @"https://admin.updates.example/serverlist/release.0.4.0.json";
                     break;
                 case WEB_LOCALHOST_95:
                     UrlConfig.configFile = @"https://test.updates.example/static/serverlist/web_localhost_95_v02.json";

@@ -24,9 +24,11 @@ namespace WPFLauncher.Manager
             
             for (int i = 0; i < count; i++)
             {
-                if (xValues[i] != yValues[i])
+                // "01" and "1" differ as text but not as numbers, so the next part decides.
+                int diff = int.Parse(xValues[i]) - int.Parse(yValues[i]);
+                if (diff != 0)
                 {
-                    return int.Parse(xValues[i]) - int.Parse(yValues[i]);
+                    return diff;
                 }
             }
             return xValues.Length - yValues.Length;

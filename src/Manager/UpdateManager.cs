@@ -251,6 +251,8 @@ namespace WPFLauncher.Manager
                     catch (Exception e)
                     {
                         Logger.Default.Error(e.ToString());
+                        OnError(3, "启动安装失败");
+                        return;
                     }
                     UpdateManager.Instance.DoShutdown(0);
                 }
@@ -516,7 +518,7 @@ namespace WPFLauncher.Manager
             Singleton<ConfigManager>.Instance.Update.NeedDisplayUpdate = true;
 
             ProcessStartInfo p = new ProcessStartInfo(exeFile);
-            p.Arguments = "/silent /verisilent /norestart /nocancel main_update";
+            p.Arguments = "/silent /verysilent /norestart /nocancel main_update";
             p.CreateNoWindow = true;
             try
             {

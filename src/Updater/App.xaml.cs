@@ -17,6 +17,10 @@ namespace Updater
     /// </summary>
     public partial class App : System.Windows.Application
     {
+        // Held for the life of the process, so a garbage collection cannot release the mutexes.
+        private static System.Threading.Mutex m_taskMutex;
+        private static System.Threading.Mutex m_updatingMutex;
+
         /// <summary>
         /// Returns true only when no other copy started with the same first argument holds the
         /// mutex, so one copy runs per task and no-argument starts share one name.
@@ -26,9 +30,9 @@ namespace Updater
             string appName = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name;
             bool isNew = false;
             if (startArgs.Length > 0)
-                new System.Threading.Mutex(true, appName + " " + startArgs[0], out isNew);
+                m_taskMutex = new System.Threading.Mutex(true, appName + " " + startArgs[0], out isNew);
             else
-                new System.Threading.Mutex(true, appName, out isNew);
+                m_taskMutex = new System.Threading.Mutex(true, appName, out isNew);
             return isNew;
         }
 
@@ -39,7 +43,7 @@ namespace Updater
         private bool CheckIsUpdating()
         {
             bool result = false;
-            new System.Threading.Mutex(true, "MC_Updater", out result);
+            m_updatingMutex = new System.Threading.Mutex(true, "MC_Updater", out result);
             return result;
         }
 
@@ -106,7 +110,7 @@ namespace Updater
                 return;
             }
 
-            // An unknown first argument matches no case, and nothing here calls Shutdown.
+            // An unknown first argument matches no case and ends the process, as a second copy does.
             switch (Singleton<UpdateManager>.Instance.CmdArg[0])
             {
                 case "install_patch":
@@ -131,6 +135,9 @@ namespace Updater
                     {
                         Singleton<UpdateManager>.Instance.LittleUpdate();
                     }
+                    break;
+                default:
+                    Shutdown(-1);
                     break;
             }
         }

@@ -13,8 +13,9 @@ namespace WPFLauncher.Util
         public static string GetOSFriendlyName()
         {
             string result = string.Empty;
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem");
-            foreach (ManagementObject os in searcher.Get())
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem"))
+            using (ManagementObjectCollection results = searcher.Get())
+            foreach (ManagementObject os in results)
             {
                 // Only the first result is used. If WMI returns nothing, the result stays empty.
                 result = os["Caption"].ToString();

@@ -19,9 +19,10 @@ namespace WPFLauncher.Util
 			try
 			{
 				CustomProcess customProcess = Singleton<ProcessManager>.Instance.CreateProcess(cmd, args, type);
-				customProcess.Start();
+				// Hooked before the start, so a process that exits at once still raises Exited.
 				customProcess.EnableRaisingEvents = true;
 				customProcess.Exited += evt;
+				customProcess.Start();
 				return customProcess;
 			}
 			catch (Exception)

@@ -190,7 +190,7 @@ namespace WPFLauncher.Util
 
             string filedir = GetFileDir(dst_path);
 
-            if (!IsDir(filedir))
+            if (filedir.Length > 0 && !IsDir(filedir))
             {
                 bool success = CreateDir(filedir);
 
@@ -214,7 +214,8 @@ namespace WPFLauncher.Util
             // File.Copy needs the destination folder to exist.
             string filedir = GetFileDir(dst_path);
 
-            if (!IsDir(filedir))
+            // A plain file name has no folder part, and goes to the current folder.
+            if (filedir.Length > 0 && !IsDir(filedir))
             {
                 bool success = CreateDir(filedir);
 
@@ -470,8 +471,7 @@ namespace WPFLauncher.Util
 
         /// <summary>
         /// Runs on a worker thread and calls back on the main thread. The exception is null on
-        /// success. Directory.Delete without the recursive flag throws on a folder that is not
-        /// empty.
+        /// success. The folder is deleted with all its contents.
         /// </summary>
         public static void DeleteAsync(string dir, Action<Exception> callback)
         {
@@ -483,7 +483,7 @@ namespace WPFLauncher.Util
                 {
                     if (IsDir(dir))
                     {
-                        Directory.Delete(dir);
+                        Directory.Delete(dir, true);
                     }
                 }
                 catch (Exception e)

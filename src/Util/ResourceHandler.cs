@@ -12,7 +12,7 @@ namespace WPFLauncher.Util
             try
             {
                 // Any failure other than an IOException is not caught here and reaches the caller.
-                Application.GetResourceStream(uri);
+                Application.GetResourceStream(uri)?.Stream.Dispose();
                 return true;
             }
             catch (IOException )

@@ -92,8 +92,7 @@ namespace WPFLauncher.View
             // the early return also skips base.OnApplyTemplate.
             Image img = (Image)this.GetTemplateChild("icon");
             if (img == null) return;
-            // A size of 0 or less means the icon keeps the template's own size. The default of 1
-            // is positive, so it is applied as 1 pixel unless set.
+            // A size of 0 or less, the default, means the icon keeps the template's own size.
             if (IconImageWidth > 0)
             {
                 img.Width = IconImageWidth;
@@ -236,11 +235,11 @@ namespace WPFLauncher.View
         public static readonly DependencyProperty IsChoosedProperty = DependencyProperty.Register("IsChoosed", typeof(bool), typeof(ImageTextButton), new PropertyMetadata(false));
         public static readonly DependencyProperty IconImageStretchProperty = DependencyProperty.Register("IconImageStretch", typeof(string), typeof(ImageTextButton), new PropertyMetadata("Uniform"));
         /// <summary>
-        /// The default of 1 is positive, so the size callback only resizes when a value of 0 or
-        /// less is assigned.
+        /// The default of 0 keeps the template's icon size; the size callback only resizes when a
+        /// value of 0 or less is assigned.
         /// </summary>
-        public static readonly DependencyProperty IconImageWidthProperty = DependencyProperty.Register("IconImageWidth", typeof(int), typeof(ImageTextButton), new PropertyMetadata(1, ButtonSizeChangeCallback));
-        public static readonly DependencyProperty IconImageHeightProperty = DependencyProperty.Register("IconImageHeight", typeof(int), typeof(ImageTextButton), new PropertyMetadata(1, ButtonSizeChangeCallback));
+        public static readonly DependencyProperty IconImageWidthProperty = DependencyProperty.Register("IconImageWidth", typeof(int), typeof(ImageTextButton), new PropertyMetadata(0, ButtonSizeChangeCallback));
+        public static readonly DependencyProperty IconImageHeightProperty = DependencyProperty.Register("IconImageHeight", typeof(int), typeof(ImageTextButton), new PropertyMetadata(0, ButtonSizeChangeCallback));
         public static readonly DependencyProperty IconImageMarginProperty = DependencyProperty.Register("IconImageMargin", typeof(Thickness), typeof(ImageTextButton), new PropertyMetadata(new Thickness(0, 0, 0, 0)));
 
         public static readonly DependencyProperty PressedBackgroundProperty = DependencyProperty.Register("PressedBackground", typeof(Brush), typeof(ImageTextButton), new PropertyMetadata(Brushes.DarkBlue));

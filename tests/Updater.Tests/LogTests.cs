@@ -49,7 +49,7 @@ namespace Updater.Tests
         [Fact]
         public void ACrashReportIsPostedAtOnceAndOtherLogsLater()
         {
-            Web.LogLauncherOp("crash_report", new Dictionary<string, string> { { "reason", "boom" }, { "detail", null } });
+            Web.LogLauncherOp("crash_report", new Dictionary<string, string> { { "reason", "boom" }, { "detail", null }, { "file", "C:\\a \"b\"" } });
 
             string body = m_server.Logs.Single(log => log.Path == "/salog").Body;
             JsonElement request = JsonDocument.Parse(body).RootElement;
@@ -57,6 +57,7 @@ namespace Updater.Tests
             JsonElement data = JsonDocument.Parse(request.GetProperty("data").GetString()).RootElement;
             Assert.Equal("boom", data.GetProperty("reason").GetString());
             Assert.Equal("", data.GetProperty("detail").GetString());
+            Assert.Equal("C:\\a \"b\"", data.GetProperty("file").GetString());
 
             Web.LogLauncherOp("launch", new Dictionary<string, string> { { "step", "start" } });
             Assert.True(SpinWait.SpinUntil(() => m_server.Logs.Count(log => log.Path == "/salog") == 2, 5000));

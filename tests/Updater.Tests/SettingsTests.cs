@@ -18,6 +18,10 @@ namespace Updater.Tests
             Assert.Equal(SwitchConfig.RELEASE, SwitchConfig.Create().Switch);
             Assert.Contains(SwitchConfig.RELEASE, File.ReadAllText(switchFile));
 
+            File.WriteAllText(switchFile, "{\"Switch\":\"FINAL_04\"}");
+            SwitchConfig.Create();
+            Assert.StartsWith("https://", UrlConfig.configFile);
+
             Assert.False(UpdateConfig.Create().NeedDisplayUpdate);
             UpdateConfig.Create().NeedDisplayUpdate = true;
             Assert.True(UpdateConfig.Create().NeedDisplayUpdate);

@@ -46,27 +46,37 @@ namespace WPFLauncher.View.UI
         void CustomLoadingWindow_Loaded(object sender, RoutedEventArgs e)
         {
             // The job runs on a thread-pool thread via delegate BeginInvoke. It must not touch UI
-            // objects directly, and EndInvoke is never called, so exceptions from the job are
-            // lost.
+            // objects directly; OnComplete's EndInvoke observes an exception from the job.
             m_job.BeginInvoke(OnComplete, null);
         }
 
         void OnComplete(IAsyncResult ar)
         {
+            // A job that throws is reported as failed, as a cancel is.
+            bool success = true;
+            try
+            {
+                m_job.EndInvoke(ar);
+            }
+            catch (Exception e)
+            {
+                success = false;
+                Logger.Default.Error(e.ToString());
+            }
             Dispatcher.Invoke((Action)delegate()
             {
                 // The window may already have been cancelled and closed; setting DialogResult then
                 // would throw.
                 if (this.IsLoaded)
                 {
-                    DialogResult = true;
+                    DialogResult = success;
                 }
             });
         }
 
         /// <summary>
-        /// Blocks until the job completes (true) or the user cancels or closes (false). No cancel
-        /// button is offered here.
+        /// Blocks until the job completes (true), or throws, or the user cancels or closes (false).
+        /// No cancel button is offered here.
         /// </summary>
         public static bool Show(Action job, string mes = "")
         {
