@@ -93,7 +93,7 @@ namespace WPFLauncher.Manager
                 catch (Exception e)
                 {
                     Logger.Default.Error("更新中发生异常!:{0}", e.ToString());
-                    Singleton<UpdateManager>.Instance.OnError((int)ErrorCode.NETWORK_FAILED, e.ToString());
+                    Singleton<UpdateManager>.Instance.OnError(ErrorCode.NETWORK_FAILED, e.ToString());
                 }
             });
         }       
@@ -181,7 +181,7 @@ namespace WPFLauncher.Manager
 
             if (FileHandler.GetHardDiskFreeSpace(m_dataPosition) < m_patchTotalSize)
             {
-                Singleton<UpdateManager>.Instance.OnError((int)ErrorCode.DISK_ERROR, string.Format("磁盘剩余长度：{0}", FileHandler.GetHardDiskFreeSpace(m_dataPosition)));
+                Singleton<UpdateManager>.Instance.OnError(ErrorCode.DISK_ERROR, string.Format("磁盘剩余长度：{0}", FileHandler.GetHardDiskFreeSpace(m_dataPosition)));
             }
             else
             {
@@ -204,7 +204,7 @@ namespace WPFLauncher.Manager
 
             if (FileHandler.GetHardDiskFreeSpace(m_dataPosition) < m_patchTotalSize)
             {
-                Singleton<UpdateManager>.Instance.OnError((int)ErrorCode.DISK_ERROR, string.Format("磁盘剩余长度：{0}", FileHandler.GetHardDiskFreeSpace(m_dataPosition)));
+                Singleton<UpdateManager>.Instance.OnError(ErrorCode.DISK_ERROR, string.Format("磁盘剩余长度：{0}", FileHandler.GetHardDiskFreeSpace(m_dataPosition)));
             }
             else
             {
@@ -284,11 +284,11 @@ namespace WPFLauncher.Manager
             if (errorCode == ONEFRAMEMS) { return; }
             if (errorCode != 0)
             {
-                Singleton<UpdateManager>.Instance.OnError((int)ErrorCode.NETWORK_FAILED, string.Format("下载文件失败:{0}", errorCode));
+                Singleton<UpdateManager>.Instance.OnError(ErrorCode.NETWORK_FAILED, string.Format("下载文件失败:{0}", errorCode));
             }
             else if (FileDown.ContentLength != FileDown.ByteWritten)
             {
-                Singleton<UpdateManager>.Instance.OnError((int)ErrorCode.FAILED, string.Format("下载文件长度不对:{0}, {1}", FileDown.ContentLength, FileDown.ByteWritten));
+                Singleton<UpdateManager>.Instance.OnError(ErrorCode.FAILED, string.Format("下载文件长度不对:{0}, {1}", FileDown.ContentLength, FileDown.ByteWritten));
             }
             else
             {
@@ -298,7 +298,7 @@ namespace WPFLauncher.Manager
                     HashHelper.ComputeFile(m_dataPosition + m_installerName);
                     if (HashHelper.ComputeFile(m_dataPosition + m_installerName) != md5)
                     {
-                        Singleton<UpdateManager>.Instance.OnError((int)ErrorCode.FAILED, string.Format("MD5值不正确"));
+                        Singleton<UpdateManager>.Instance.OnError(ErrorCode.FAILED, string.Format("MD5值不正确"));
                         return;
                     }
                 }

@@ -88,11 +88,11 @@ namespace WPFLauncher.Manager
 
         public void Init()
         {
-            errorMsg.Add(1, Singleton<ResourceManager>.Instance.GetString("UPDATE/FAILED"));
-            errorMsg.Add(2, Singleton<ResourceManager>.Instance.GetString("UPDATE/NETWORK_FAILED"));
-            errorMsg.Add(3, Singleton<ResourceManager>.Instance.GetString("UPDATE/INSTALL_FAILED"));
-            errorMsg.Add(4, Singleton<ResourceManager>.Instance.GetString("UPDATE/DISK_ERROR"));
-            errorMsg.Add(5, Singleton<ResourceManager>.Instance.GetString("CHECK_UPDATE/FAILED"));
+            errorMsg.Add(ErrorCode.FAILED, Singleton<ResourceManager>.Instance.GetString("UPDATE/FAILED"));
+            errorMsg.Add(ErrorCode.NETWORK_FAILED, Singleton<ResourceManager>.Instance.GetString("UPDATE/NETWORK_FAILED"));
+            errorMsg.Add(ErrorCode.INSTALL_FAILED, Singleton<ResourceManager>.Instance.GetString("UPDATE/INSTALL_FAILED"));
+            errorMsg.Add(ErrorCode.DISK_ERROR, Singleton<ResourceManager>.Instance.GetString("UPDATE/DISK_ERROR"));
+            errorMsg.Add(ErrorCode.CHECK_UPDATE_FAILED, Singleton<ResourceManager>.Instance.GetString("CHECK_UPDATE/FAILED"));
 
             Singleton<ConfigManager>.Instance.InitUpdateConfig();
 
@@ -143,7 +143,7 @@ namespace WPFLauncher.Manager
             // Failed to obtian version information
             if (string.IsNullOrEmpty(NewestVersion))
             {
-                OnError(5, "获取版本信息为空！");
+                OnError(ErrorCode.CHECK_UPDATE_FAILED, "获取版本信息为空！");
                 return true;
             }
 
@@ -214,7 +214,7 @@ namespace WPFLauncher.Manager
 
             if (string.IsNullOrEmpty(NewestVersion))
             {
-                OnError(2, "获取版本信息为空！");
+                OnError(ErrorCode.NETWORK_FAILED, "获取版本信息为空！");
                 return;
             }
 
@@ -234,7 +234,7 @@ namespace WPFLauncher.Manager
                 {
                     if (CopyUpdaterToTemp() == false)
                     {
-                        OnError(3, "文件复制出错");
+                        OnError(ErrorCode.INSTALL_FAILED, "文件复制出错");
                         return;
                     }
                     string versionFile = LocalDataHelper.UpdaterTempPath + m_versionFileName;
@@ -251,7 +251,7 @@ namespace WPFLauncher.Manager
                     catch (Exception e)
                     {
                         Logger.Default.Error(e.ToString());
-                        OnError(3, "启动安装失败");
+                        OnError(ErrorCode.INSTALL_FAILED, "启动安装失败");
                         return;
                     }
                     UpdateManager.Instance.DoShutdown(0);
@@ -328,7 +328,7 @@ namespace WPFLauncher.Manager
             }
             catch (Exception e)
             {
-                OnError(1, e.ToString());
+                OnError(ErrorCode.FAILED, e.ToString());
                 return VersionStatus.NONECHANGE;
             }
         }
@@ -346,7 +346,7 @@ namespace WPFLauncher.Manager
 
             if (FileHandler.IsDir(m_dataPosition) == false)
             {
-                OnError(3,
+                OnError(ErrorCode.INSTALL_FAILED,
                             string.Format("update_path:{0} not exists!", m_dataPosition)) ;
                 return false;
             }
@@ -433,13 +433,13 @@ namespace WPFLauncher.Manager
 
             if (string.IsNullOrEmpty(NewestVersion))
             {
-                OnError(3, "获取版本信息为空！");
+                OnError(ErrorCode.INSTALL_FAILED, "获取版本信息为空！");
                 return;
             }
 
             if (CheckPatch() == false)
             {
-                OnError(3, "文件不完整,已下载的包与需要下载的包 不一致!");
+                OnError(ErrorCode.INSTALL_FAILED, "文件不完整,已下载的包与需要下载的包 不一致!");
                 return;
             }
 
@@ -480,7 +480,7 @@ namespace WPFLauncher.Manager
                 catch (Exception e)
                 {
                     Logger.Default.Error("[更新异常:]" + e);
-                    OnError(3, e.ToString());
+                    OnError(ErrorCode.INSTALL_FAILED, e.ToString());
                 }
             }, "time_checkversion");
         }
@@ -509,7 +509,7 @@ namespace WPFLauncher.Manager
             int unzipRet = Shell.Unzip(m_dataPosition + fileName, m_dataPosition);
             if (unzipRet != 0)
             {
-                OnError(3, string.Format("解压文件{0}失败，错误码,{1}", m_dataPosition + fileName,unzipRet));
+                OnError(ErrorCode.INSTALL_FAILED, string.Format("解压文件{0}失败，错误码,{1}", m_dataPosition + fileName,unzipRet));
                 return;
             }
 
@@ -527,7 +527,7 @@ namespace WPFLauncher.Manager
             }
             catch (Exception e)
             {
-                OnError(3, string.Format("启动文件{0}失败，异常为：{1}", m_dataPosition + fileName, e.ToString()));
+                OnError(ErrorCode.INSTALL_FAILED, string.Format("启动文件{0}失败，异常为：{1}", m_dataPosition + fileName, e.ToString()));
                 return;
             }
         }
@@ -556,7 +556,7 @@ namespace WPFLauncher.Manager
             iRet = Shell.Unzip(m_dataPosition + zipFileName, sPatchDir);
             if (iRet != 0)
             {
-                OnError(3, string.Format("解压Patch失败，错误码：{0}", iRet));
+                OnError(ErrorCode.INSTALL_FAILED, string.Format("解压Patch失败，错误码：{0}", iRet));
                 return false;
             }
 
@@ -573,13 +573,13 @@ namespace WPFLauncher.Manager
                 Logger.Default.Debug("开始复制文件:" + file);
                 if (FileHandler.IsDir(file) && !FileHandler.CopyDir(file, m_laucherPosition + FileHandler.GetFileName(file), true))
                 {
-                    OnError(3,
+                    OnError(ErrorCode.INSTALL_FAILED,
                         string.Format("文件复制出错！{0} {1}", file, m_laucherPosition + FileHandler.GetFileName(file)));
                     return false;
                 }
                 else if (FileHandler.IsFile(file) && !FileHandler.CopyFile(file, m_laucherPosition + FileHandler.GetFileName(file), true))
                 {
-                    OnError(3,
+                    OnError(ErrorCode.INSTALL_FAILED,
                         string.Format("文件复制出错！{0} {1}", file, m_laucherPosition + FileHandler.GetFileName(file)));
                     return false;
                 }
