@@ -311,7 +311,7 @@ namespace WPFLauncher.Manager
     }
     public class CMD
     {
-        public const string MAIN_UPATE_COMMAND = "main_update";
+        public const string MAIN_UPDATE_COMMAND = "main_update";
         public const string RUNNING_UPDATE_COMMAND = "running_update";
         public const string INSTALL_PATCH_COMMAND = "install_patch";
     }

@@ -158,7 +158,7 @@ namespace WPFLauncher.Manager
                     return false;
                 // Client update is required
                 case VersionStatus.NEEDPATCH:
-                    if (CmdArg.Length == 0 || CmdArg[0] != "main_update")
+                    if (CmdArg.Length == 0 || CmdArg[0] != CMD.MAIN_UPDATE_COMMAND)
                     {
                         MainUpdateView mainUpdateView = new MainUpdateView();
                         bool dialogResult = true;
@@ -197,7 +197,7 @@ namespace WPFLauncher.Manager
                 Singleton<ConfigManager>.Instance.InitUrlConfig();
                 Singleton<LogManager>.Instance.Init();
 
-                Singleton<PatchDownloadManager>.Instance.Init("update_install");
+                Singleton<PatchDownloadManager>.Instance.Init(Handle.UPDATE_INSTALL);
 
                 SALog(0);
             }
@@ -224,7 +224,7 @@ namespace WPFLauncher.Manager
             Singleton<LogManager>.Instance.Init();
 
             SALog(0);
-            Singleton<PatchDownloadManager>.Instance.Init("update");
+            Singleton<PatchDownloadManager>.Instance.Init(Handle.UPDATE_NOINSTALL);
         }
 
         public void Install(int startUpdateTime = -1)
@@ -242,7 +242,7 @@ namespace WPFLauncher.Manager
                     ProcessStartInfo upgradeProcess = new ProcessStartInfo(LocalDataHelper.UpdaterTempPath + m_updaterExecFileName);
                     upgradeProcess.UseShellExecute = true;
                     upgradeProcess.Verb = "runas";
-                    string args = string.Format("{0} \"{1}\" \"{2}\"", "install_patch", versionFile, FileHandler.GetWorkDir());
+                    string args = string.Format("{0} \"{1}\" \"{2}\"", CMD.INSTALL_PATCH_COMMAND, versionFile, FileHandler.GetWorkDir());
                     upgradeProcess.Arguments = args;
                     try
                     {
@@ -614,7 +614,7 @@ namespace WPFLauncher.Manager
                       if (Singleton<PatchDownloadManager>.Instance.FileDown != null)
                       { Singleton<PatchDownloadManager>.Instance.FileDown.Cancel(); }
 
-                      if (CmdArg.Length == 0 || CmdArg[0] != "running_update")
+                      if (CmdArg.Length == 0 || CmdArg[0] != CMD.RUNNING_UPDATE_COMMAND)
                       {
                           CustomMessageBox.ShowOK(Singleton<PatchDownloadManager>.Instance.updateView,
                              Singleton<UpdateManager>.Instance.errorMsg[errorCode],

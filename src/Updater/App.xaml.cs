@@ -113,7 +113,7 @@ namespace Updater
             // An unknown first argument matches no case and ends the process, as a second copy does.
             switch (Singleton<UpdateManager>.Instance.CmdArg[0])
             {
-                case "install_patch":
+                case CMD.INSTALL_PATCH_COMMAND:
                     {
                         // Patching runs behind the loading screen; InstallAllPatch runs only if
                         // InitPatch succeeds.
@@ -126,12 +126,12 @@ namespace Updater
                         }, Singleton<ResourceManager>.Instance.GetString("UPDATE/INSTALL"));
                     }
                     break;
-                case "main_update":
+                case CMD.MAIN_UPDATE_COMMAND:
                     {
                         Singleton<UpdateManager>.Instance.CheckUpdate();
                     }
                     break;
-                case "running_update":
+                case CMD.RUNNING_UPDATE_COMMAND:
                     {
                         Singleton<UpdateManager>.Instance.LittleUpdate();
                     }
