@@ -25,7 +25,6 @@ namespace WPFLauncher
                     Logger.Default.Debug("Url：" + url );
 
                     int count = 0;
-                    string tempStr = null;
                     byte[] buf = new byte[4096];
                     Stream st = webResponse.GetResponseStream();
                     Encoding encoding = Encoding.GetEncoding("gb2312");
@@ -41,8 +40,7 @@ namespace WPFLauncher
                         if (count != 0)
                         {
                             int charCount = decoder.GetChars(buf, 0, count, chars, 0);
-                            tempStr = new string(chars, 0, charCount);
-                            stringBulder.Append(tempStr);
+                            stringBulder.Append(new string(chars, 0, charCount));
                         }
                     } while (count > 0);
                 }

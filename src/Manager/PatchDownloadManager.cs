@@ -295,7 +295,6 @@ namespace WPFLauncher.Manager
                 if (m_isUseMD5)
                 {
                     string md5 = m_versionDict[m_versionList[m_patchIndex]].Md5;
-                    HashHelper.ComputeFile(m_dataPosition + m_installerName);
                     if (HashHelper.ComputeFile(m_dataPosition + m_installerName) != md5)
                     {
                         Singleton<UpdateManager>.Instance.OnError(ErrorCode.FAILED, string.Format("MD5值不正确"));

@@ -161,8 +161,7 @@ namespace WPFLauncher.Manager
                     if (CmdArg.Length == 0 || CmdArg[0] != CMD.MAIN_UPDATE_COMMAND)
                     {
                         MainUpdateView mainUpdateView = new MainUpdateView();
-                        bool dialogResult = true;
-                        if (mainUpdateView.ShowAppDialog() == dialogResult)
+                        if (mainUpdateView.ShowAppDialog() == true)
                         {
                             Singleton<UpdateManager>.Instance.Install();
                         }
@@ -189,8 +188,7 @@ namespace WPFLauncher.Manager
         public void LittleUpdateInstall()
         {
             MainUpdateView mainUpdateView = new MainUpdateView();
-            bool dialogResult = true;
-            if (mainUpdateView.ShowAppDialog() == dialogResult)
+            if (mainUpdateView.ShowAppDialog() == true)
             {
                 m_startUpdateTime = (int)TimeHelper.GetUNIXTimeStamp();
 

@@ -62,9 +62,8 @@ namespace WPFLauncher.Util
 			}
 			catch (Exception ex)
 			{
-				Exception exception = ex;
-				Logger.Default.Debug(exception.Message);
-				CustomMessageBox.Show(ControlHelper.GetTopWindow(true), exception.Message, "");
+				Logger.Default.Debug(ex.Message);
+				CustomMessageBox.Show(ControlHelper.GetTopWindow(true), ex.Message, "");
 				result = -1;
 			}
 			finally

@@ -120,9 +120,7 @@ namespace WPFLauncher.Util
         /// </summary>
         public static void Delete(string file)
         {
-            string filePath = file;
-
-            if (IsFile(filePath))
+            if (IsFile(file))
             {
                 if (File.Exists(file))
                 {
@@ -138,14 +136,13 @@ namespace WPFLauncher.Util
             }
             else
             {
-                string filedir = filePath;
-                if (IsDir(filedir))
+                if (IsDir(file))
                 {
                     try
                     {
                         // Only an IOException is caught here. Other exceptions, such as access
                         // denied, reach the caller.
-                        Directory.Delete(filedir, true);
+                        Directory.Delete(file, true);
                     }
                     catch (IOException e)
                     {

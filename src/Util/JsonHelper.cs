@@ -76,8 +76,7 @@ namespace WPFLauncher.Util
         {
             try
             {
-                string jsonString;
-                jsonString = JsonConvert.SerializeObject(entity, Newtonsoft.Json.Formatting.Indented);
+                string jsonString = JsonConvert.SerializeObject(entity, Newtonsoft.Json.Formatting.Indented);
 
                 FileHandler.Write(m_fileName, jsonString);
             }

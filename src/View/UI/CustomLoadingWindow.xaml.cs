@@ -89,11 +89,7 @@ namespace WPFLauncher.View.UI
             ControlHelper.SafeSetOwner(clw);
             clw.Initialize(job);
             clw.Text = mes;
-            var result = clw.ShowDialog();
-            if (result == true)
-                return true;
-
-            return false;
+            return clw.ShowDialog() == true;
         }
 
         /// <summary>
