@@ -43,7 +43,7 @@ namespace WPFLauncher.Common
                 return null;
             }
             Window top = null;
-            app.Dispatcher.Invoke((Action)delegate
+            app.Dispatcher.Invoke(delegate
             {
                 Window[] windows = app.Windows.Cast<Window>().ToArray();
                 top = windows.FirstOrDefault(w => w.IsActive) ?? windows.LastOrDefault(w => !visibleOnly || w.IsVisible);

@@ -1,8 +1,6 @@
-using Microsoft.VisualBasic.CompilerServices;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.ObjectModel;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
@@ -112,7 +110,7 @@ namespace WPFLauncher.Util
 				return;
 			}
 			isRending = true;
-			m_task = System.Threading.Tasks.Task.Factory.StartNew((Action)delegate
+			m_task = Task.Factory.StartNew(delegate
 			{
 				int i = 0;
 				while (isRending && i < m_bmList.Count)
@@ -143,7 +141,7 @@ namespace WPFLauncher.Util
 				return;
 			}
 			isRending = true;
-			m_task = System.Threading.Tasks.Task.Factory.StartNew((Action)delegate
+			m_task = Task.Factory.StartNew(delegate
 			{
 				while (isRending)
 				{

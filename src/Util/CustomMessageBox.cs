@@ -1,7 +1,5 @@
-using Microsoft.VisualBasic.CompilerServices;
 using System;
 using System.Diagnostics;
-using System.Runtime.CompilerServices;
 using System.Timers;
 using System.Windows;
 using WPFLauncher.Common;
@@ -36,7 +34,7 @@ namespace WPFLauncher.Util
 			// Dispatcher.Invoke is synchronous, so ShowDialog has returned and msg.Result is set
 			// before the method returns. A worker-thread caller stays blocked until the dialog
 			// closes.
-			Application.Current.Dispatcher.Invoke((Action)delegate
+			Application.Current.Dispatcher.Invoke(delegate
 			{
 				msg = new CustomMessageWindow();
 				msg.Initialize(owner, messageBoxText, caption);
@@ -53,7 +51,7 @@ namespace WPFLauncher.Util
 				return MessageBoxResult.None;
 			}
 			CustomMessageWindow msg = null;
-			Application.Current.Dispatcher.Invoke((Action)delegate
+			Application.Current.Dispatcher.Invoke(delegate
 			{
 				msg = new CustomMessageWindow();
 				msg.Initialize(owner, messageBoxText, caption, button, icon);
@@ -69,7 +67,7 @@ namespace WPFLauncher.Util
 				return MessageBoxResult.None;
 			}
 			CustomMessageWindow msg = null;
-			Application.Current.Dispatcher.Invoke((Action)delegate
+			Application.Current.Dispatcher.Invoke(delegate
 			{
 				msg = new CustomMessageWindow();
 				msg.Initialize(owner, messageBoxText, caption, MessageBoxButton.OK, icon);
@@ -86,7 +84,7 @@ namespace WPFLauncher.Util
 				return MessageBoxResult.None;
 			}
 			CustomMessageWindow msg = null;
-			Application.Current.Dispatcher.Invoke((Action)delegate
+			Application.Current.Dispatcher.Invoke(delegate
 			{
 				msg = new CustomMessageWindow();
 				msg.Initialize(owner, messageBoxText, caption, MessageBoxButton.OKCancel, icon);
@@ -132,7 +130,7 @@ namespace WPFLauncher.Util
 				return MessageBoxResult.None;
 			}
 			CustomMessageWindow msg = null;
-			Application.Current.Dispatcher.Invoke((Action)delegate
+			Application.Current.Dispatcher.Invoke(delegate
 			{
 				msg = new CustomMessageWindow();
 				msg.Initialize(owner, messageBoxText, caption, MessageBoxButton.YesNoCancel, icon);

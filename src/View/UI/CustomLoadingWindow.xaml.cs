@@ -63,7 +63,7 @@ namespace WPFLauncher.View.UI
                 success = false;
                 Logger.Default.Error(e.ToString());
             }
-            Dispatcher.Invoke((Action)delegate()
+            Dispatcher.Invoke(delegate()
             {
                 // The window may already have been cancelled and closed; setting DialogResult then
                 // would throw.

@@ -1,7 +1,5 @@
-using Microsoft.VisualBasic.CompilerServices;
 using System.ComponentModel;
 using System.Globalization;
-using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -26,10 +24,10 @@ namespace WPFLauncher.View.UI
 		/// Uses Message's own font, so the width can be compared with Message.MaxWidth. Fractions
 		/// are dropped, so 399.8 becomes 399.
 		/// </summary>
-		private global::System.Drawing.Size MeasureString(string text)
+		private System.Drawing.Size MeasureString(string text)
 		{
-			FormattedText formattedText = new FormattedText(text, global::System.Globalization.CultureInfo.CurrentUICulture, global::System.Windows.FlowDirection.LeftToRight, new Typeface(Message.FontFamily, Message.FontStyle, Message.FontWeight, Message.FontStretch), Message.FontSize, global::System.Windows.Media.Brushes.Black);
-			return new global::System.Drawing.Size((int)formattedText.Width, (int)formattedText.Height);
+			FormattedText formattedText = new FormattedText(text, CultureInfo.CurrentUICulture, FlowDirection.LeftToRight, new Typeface(Message.FontFamily, Message.FontStyle, Message.FontWeight, Message.FontStretch), Message.FontSize, Brushes.Black);
+			return new System.Drawing.Size((int)formattedText.Width, (int)formattedText.Height);
 		}
 
 		/// <summary>
@@ -42,15 +40,15 @@ namespace WPFLauncher.View.UI
 			{
 				return;
 			}
-			global::System.Drawing.Size size = MeasureString(messageBoxText);
+			System.Drawing.Size size = MeasureString(messageBoxText);
 			Message.Text = messageBoxText;
 			if (size.Width >= Message.MaxWidth)
 			{
-				Message.HorizontalContentAlignment = global::System.Windows.HorizontalAlignment.Left;
+				Message.HorizontalContentAlignment = HorizontalAlignment.Left;
 			}
 			else
 			{
-				Message.HorizontalContentAlignment = global::System.Windows.HorizontalAlignment.Center;
+				Message.HorizontalContentAlignment = HorizontalAlignment.Center;
 			}
 		}
 
@@ -107,7 +105,7 @@ namespace WPFLauncher.View.UI
 				return;
 			}
 			MessageTitle.Content = caption;
-			MessageTitle.Visibility = global::System.Windows.Visibility.Visible;
+			MessageTitle.Visibility = Visibility.Visible;
 		}
 
 		/// <summary>
@@ -120,34 +118,34 @@ namespace WPFLauncher.View.UI
 			{
 			case MessageBoxButton.OKCancel:
 			case MessageBoxButton.YesNo:
-				DefaultButton.Visibility = global::System.Windows.Visibility.Visible;
+				DefaultButton.Visibility = Visibility.Visible;
 				DefaultButton.Focus();
-				CancelButton.Visibility = global::System.Windows.Visibility.Visible;
-				OptionButton.Visibility = global::System.Windows.Visibility.Hidden;
+				CancelButton.Visibility = Visibility.Visible;
+				OptionButton.Visibility = Visibility.Hidden;
 				break;
 			case MessageBoxButton.YesNoCancel:
-				DefaultButton.Visibility = global::System.Windows.Visibility.Visible;
+				DefaultButton.Visibility = Visibility.Visible;
 				DefaultButton.Focus();
-				CancelButton.Visibility = global::System.Windows.Visibility.Visible;
-				OptionButton.Visibility = global::System.Windows.Visibility.Visible;
+				CancelButton.Visibility = Visibility.Visible;
+				OptionButton.Visibility = Visibility.Visible;
 				break;
 			case MessageBoxButton.None:
-				DefaultButton.Visibility = global::System.Windows.Visibility.Hidden;
-				CancelButton.Visibility = global::System.Windows.Visibility.Hidden;
-				OptionButton.Visibility = global::System.Windows.Visibility.Hidden;
+				DefaultButton.Visibility = Visibility.Hidden;
+				CancelButton.Visibility = Visibility.Hidden;
+				OptionButton.Visibility = Visibility.Hidden;
 				break;
 			default:
-				DefaultButton.Visibility = global::System.Windows.Visibility.Visible;
+				DefaultButton.Visibility = Visibility.Visible;
 				DefaultButton.Focus();
-				CancelButton.Visibility = global::System.Windows.Visibility.Hidden;
-				OptionButton.Visibility = global::System.Windows.Visibility.Hidden;
+				CancelButton.Visibility = Visibility.Hidden;
+				OptionButton.Visibility = Visibility.Hidden;
 				break;
 			}
 		}
 
 		private void DisplayIcon(string icon_path)
 		{
-			MessageIcon.Visibility = global::System.Windows.Visibility.Visible;
+			MessageIcon.Visibility = Visibility.Visible;
 		}
 
 		private void UserAccept(object sender, RoutedEventArgs e)
@@ -202,12 +200,12 @@ namespace WPFLauncher.View.UI
 		/// <summary>
 		/// Gives focus back to the owner once this dialog is closing.
 		/// </summary>
-		protected override void OnClosing(global::System.ComponentModel.CancelEventArgs e)
+		protected override void OnClosing(CancelEventArgs e)
 		{
 			base.OnClosing(e);
-			if (base.Owner != null)
+			if (Owner != null)
 			{
-				base.Owner.Activate();
+				Owner.Activate();
 			}
 		}
 
