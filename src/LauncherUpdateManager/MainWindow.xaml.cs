@@ -75,13 +75,13 @@ namespace WPFLauncher.LauncherUpdateManager
 
         private void InitUI()
         {
-            var exacPath = System.AppDomain.CurrentDomain.BaseDirectory;
+            var baseDir = System.AppDomain.CurrentDomain.BaseDirectory;
 
-            BitmapImage bi3 = new BitmapImage();
-            bi3.BeginInit();
-            bi3.UriSource = new Uri(exacPath + "\\Image\\Bg\\1.png");
-            bi3.EndInit();
-            bg.Source = bi3;
+            BitmapImage bgImage = new BitmapImage();
+            bgImage.BeginInit();
+            bgImage.UriSource = new Uri(baseDir + "\\Image\\Bg\\1.png");
+            bgImage.EndInit();
+            bg.Source = bgImage;
 
             // DownloadValue is scaled by 100 and truncated, so 0.457 shows 45%.
             state.Text = String.Format(m_states[0], (int)(Singleton<PatchDownloadManager>.Instance.DownloadValue * 100));
@@ -123,12 +123,12 @@ namespace WPFLauncher.LauncherUpdateManager
 
         public void StartAnimation()
         {
-            var exacPath = System.AppDomain.CurrentDomain.BaseDirectory;
+            var baseDir = System.AppDomain.CurrentDomain.BaseDirectory;
 
-            string[] fileNameList = GetImgList(exacPath + "\\Image\\Bg\\", START, BG_END);
+            string[] fileNameList = GetImgList(baseDir + "\\Image\\Bg\\", START, BG_END);
             BgAnimation = new AnimationHandler(bg, fileNameList, fileNameList.Length * ONEFRAMEMS);
 
-            string[] loopImgs = GetImgList(exacPath + "\\Image\\LoopAnimation\\", START, LOOP_END);
+            string[] loopImgs = GetImgList(baseDir + "\\Image\\LoopAnimation\\", START, LOOP_END);
             LoopAnimation = new AnimationHandler(bg, loopImgs, loopImgs.Length * ONEFRAMEMS);
 
  

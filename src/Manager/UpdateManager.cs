@@ -486,11 +486,11 @@ namespace WPFLauncher.Manager
         public string GetLowestMainVersion()
         {
             string mainVersion = m_newestVersion.Split('.')[0];
-            string versionVersion = m_newestVersion.Split('.')[1];
+            string minorVersion = m_newestVersion.Split('.')[1];
             for (int index = m_versionList.Count - 2; index >= 0; index--)
             {
                 string currentMainVersion = m_versionList[index].Split('.')[0];
-                if (m_versionList[index].Split('.')[1] != versionVersion || currentMainVersion != mainVersion)
+                if (m_versionList[index].Split('.')[1] != minorVersion || currentMainVersion != mainVersion)
                     return m_versionList[index + 1];
             }
 

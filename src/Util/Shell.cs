@@ -118,9 +118,8 @@ namespace WPFLauncher.Util
 
         public static ZipResult Zip(string sourceName, string targetName)
         {
-            // Despite its name, this is true when the source exists.
-            bool sourceInvalid = FileHandler.IsFile(sourceName) || FileHandler.IsDir(sourceName);
-            if (string.IsNullOrEmpty(sourceName) || !sourceInvalid)
+            bool sourceExists = FileHandler.IsFile(sourceName) || FileHandler.IsDir(sourceName);
+            if (string.IsNullOrEmpty(sourceName) || !sourceExists)
             {
                 return new ZipResult(){Success = false,TargetFilePath = null,ZipFileSize = 0};
             }
