@@ -40,7 +40,7 @@ namespace WPFLauncher
                         if (count != 0)
                         {
                             int charCount = decoder.GetChars(buf, 0, count, chars, 0);
-                            stringBulder.Append(new string(chars, 0, charCount));
+                            stringBulder.Append(chars, 0, charCount);
                         }
                     } while (count > 0);
                 }
